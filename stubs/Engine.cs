@@ -21,7 +21,7 @@ namespace UnityEngine {
 		public virtual string name { get; set; }
 
 		public static T FindObjectOfType<T>() where T : Object {
-			return GameObject.all.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+			return GameObject.liveComponents.OfType<T>().FirstOrDefault();
 		}
 
 		// There are no scene loads here, so nothing is destroyed.
@@ -40,6 +40,7 @@ namespace UnityEngine {
 	public class GameObject : Object {
 		internal static List<GameObject> all = new List<GameObject>();
 		internal List<Component> components = new List<Component>();
+		internal static IEnumerable<Component> liveComponents => all.Where(g => g.activeSelf).SelectMany(g => g.components);
 		public Transform transform;
 		public bool activeSelf { get; private set; } = true;
 		public GameObject gameObject => this;
@@ -196,8 +197,7 @@ namespace UnityEngine {
 			for (int frame = Mathf.RoundToInt(seconds / frameLength); frame > 0; frame--) {
 				Time.deltaTime = frameLength;
 				Time.time += frameLength;
-				List<Behaviour> live = GameObject.all.Where(g => g.activeSelf).SelectMany(g => g.components)
-					.OfType<Behaviour>().Where(b => b.enabled).ToList();
+				List<Behaviour> live = GameObject.liveComponents.OfType<Behaviour>().Where(b => b.enabled).ToList();
 				foreach (Behaviour b in live) {
 					b.Tick();
 				}
