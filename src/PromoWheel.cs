@@ -140,7 +140,7 @@ public class PromoWheel : MonoBehaviour {
 
 		// With 12 sectors and sector 3: 3/12*360 = 90, then 360-90 = 270, plus 360/12/2 = 15 gives
 		// 285. The half-sector term uses integer division.
-		float targetAngle = (float)targetSector / (float)sectors.Count * 360f;
+		float targetAngle = (float)targetSector / sectors.Count * 360f;
 		targetAngle = (360f - targetAngle) + (360 / sectors.Count / 2); //Find position adjusted to center
 
 		Debug.Log (targetAngle);
