@@ -128,8 +128,7 @@ public class PromoManager : MonoBehaviour {
 	public int GetUserCouponsCount() {
 		int count = 0;
 		for (int i = 0; i < promoList.Count; i++) {
-			int promoCount = PlayerPrefs.GetInt ("PromoID" + i, 0);
-			count += promoCount;
+			count += PlayerPrefs.GetInt ("PromoID" + i, 0);
 		}
 		return count;
 	}
@@ -144,13 +143,11 @@ public class PromoManager : MonoBehaviour {
 
 	public bool IsSpecialPromoAvailable(string promoKey) {
 		// A missing key means unused. Any stored value other than "Available" counts as used up.
-		bool canUse = (PlayerPrefs.GetString (promoKey, "Available") == "Available");
-		return canUse;
+		return PlayerPrefs.GetString (promoKey, "Available") == "Available";
 	}
 
 	public SpecialPromo GetSpecialPromo(int id, string prefix) {
 		// Returns null when no entry matches both id and prefix.
-		SpecialPromo matchedSpecialPromo = specialPromoList.Find (p => p.id == id && p.prefix == prefix);
-		return matchedSpecialPromo;
+		return specialPromoList.Find (p => p.id == id && p.prefix == prefix);
 	}
 }
