@@ -122,7 +122,7 @@ public class JobTests {
 	[Fact]
 	public void PointerNamesTheSectorsItPassesAndEndsOnTheTarget() {
 		PromoWheel w = Spin(9);
-		for (int i = 0; i < 18; i++) {
+		for (int i = 0; i < w.sectors.Count; i++) {
 			w.sectors[i].promoName = "Sector " + i;
 		}
 		HashSet<string> shown = new HashSet<string>();
